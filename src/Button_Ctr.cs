@@ -9,6 +9,9 @@ using UnityEngine.UI;
 public class Button_Ctr : MonoBehaviour {
     public static Button_Ctr buttonCtr;
 
+    // Button 0 builds, button 1 opens the part window, button 2 deletes.
+    public enum game_button { NONE = 0, DELETE = 2 }
+
 	public Sprite spr_buttonClicked;
 	public Sprite scr_buttonOff;
     public GameObject[] buttons;

@@ -444,7 +444,7 @@ public class canvas_repositioner_b : MonoBehaviour {
 				PlayerPrefs.SetInt("highscore",Game_Data.HIGHSCORE_TRACK_POINTS);
 			}
 			
-			gameover_highscore.text="你的分数 : <color=#ffffff>"+Game_Data.HIGHSCORE_TRACK_POINTS+"</color>\\n<color=#ffff00>你的最高分 :</color> <color=#ffffff>"+PlayerPrefs.GetInt("highscore")+"</color>";
+			gameover_highscore.text="你的分数 : <color=#ffffff>"+Game_Data.HIGHSCORE_TRACK_POINTS+"</color>\n<color=#ffff00>你的最高分 :</color> <color=#ffffff>"+PlayerPrefs.GetInt("highscore")+"</color>";
 			show_gameover=true;
 			button_restart.interactable=true;
 		}
