@@ -92,7 +92,7 @@ public partial class Host
 		shipObj.GetComponent<Rigidbody>().useGravity = false;
 		Box(shipObj, new Vector3(0, -1.5f, 0), new Vector3(1.5f, 1, 2));
 		Ship_Controller ship = shipObj.GetComponent<Ship_Controller>();
-		ship.ship_max_position = new Vector3(14, 7, 0);
+		ship.ship_max_position = new Vector3(14, 9, 0);
 		ship.camera_par = camPar;
 		ship.CANVAS = CANVAS;
 		ship.HP_full = Color.green; ship.HP_med = new Color(1, 0.8f, 0); ship.HP_low = Color.red;

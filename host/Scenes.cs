@@ -13,8 +13,10 @@ public partial class Host
 
 	static GameObject Obj(string name, Transform parent, params Type[] types)
 	{
-		GameObject g = new GameObject(name, types);
+		bool rect = Array.IndexOf(types, typeof(RectTransform)) >= 0;
+		GameObject g = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
 		if (parent != null) g.transform.parent = parent;
+		foreach (Type t in types) if (t != typeof(RectTransform)) g.AddComponent(t);
 		return g;
 	}
 

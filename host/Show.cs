@@ -64,6 +64,9 @@ public partial class Host
 			", colour " + Game_Data.build_color + ", thrust loop " + (SoundManagerB.soundManager.looping_thrust.isPlaying ? "on" : "off") +
 			", shield loop " + (SoundManagerB.soundManager.looping_shield.isPlaying ? "on" : "off"));
 		s.AppendLine("camera at " + bc.transform.position + ", view turned " + N(bc.tutorial_rotate_amount));
+		if (ui.miscWindow.activeSelf)
+			s.AppendLine("parts window, greyed out: " + string.Join(" ", Enumerable.Range(0, bc.part_types.Length).Where(i => bc.part_buttons[i].color.r < 0.9f).Select(i => bc.part_types[i])));
+		s.AppendLine("block colours: " + string.Join(" ", Game_Data.blocks_iterable.Select(b => b.transform.Find("model").GetComponent<Renderer>().material.color).Distinct()));
 		s.AppendLine("parts (type, cell, screen x y of its centre):");
 		for (int x = 0; x < 11; x++)
 			for (int y = 0; y < 11; y++)
