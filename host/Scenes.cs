@@ -65,8 +65,10 @@ public partial class Host
 	{
 		if (prefabs == null)
 		{
+			// Prefabs are assets in Unity and outlive the scene that names them (a swarm part keeps its node prefab).
 			GameObject root = new GameObject("prefabs");
 			root.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(root);
 			prefabs = root.transform;
 		}
 		return Obj(name, prefabs, types);

@@ -194,6 +194,7 @@ namespace UnityEngine
 			foreach (Component c in g.components)
 			{
 				Component k = c.Copy();
+				k.destroyed = false;
 				map[c] = k;
 				if (k is Transform t)
 				{

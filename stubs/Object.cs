@@ -9,7 +9,8 @@ namespace UnityEngine
 	public class Object
 	{
 		internal bool destroyed;
-		public string name = "";
+		string objectName = "";
+		public virtual string name { get => objectName; set => objectName = value; }
 		public static bool operator ==(Object a, Object b)
 		{
 			bool an = (object)a == null || a.destroyed, bn = (object)b == null || b.destroyed;
@@ -18,7 +19,11 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && destroyed;
 		public override int GetHashCode() => base.GetHashCode();
-		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
+		public static T Instantiate<T>(T original) where T : Object
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			return (T)Engine.Clone(original);
+		}
 		public static void Destroy(Object o) { if (o is GameObject g) Engine.Destroy(g); }
 		public static void DontDestroyOnLoad(Object o) { if (o is GameObject g) g.keep = true; }
 	}
@@ -73,6 +78,7 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		internal Component Copy() => (Component)MemberwiseClone();
 	}

@@ -182,7 +182,7 @@ public class JobTests : Play
 		Run("press L", "wait 0.1");
 		Assert.Equal(1, ship.stat_hits);
 		Assert.Equal(3 - (0.35f + 0.22f + 2), ufo.GetComponent<ENEMY>().HEALTH, 3);
-		Assert.Contains(Engine.Objects, g => g.name == "HIT");
+		Assert.NotEmpty(Live("HIT"));
 	}
 
 	[Fact]
@@ -238,7 +238,7 @@ public class JobTests : Play
 		Run("wait 0.1");
 		Assert.Equal(70, Ship_Controller.SCORE);
 		Assert.Equal(1, ship.stat_enemy);
-		Assert.Contains(Engine.Objects, g => g.name == "EXPLOSION");
+		Assert.NotEmpty(Live("EXPLOSION"));
 	}
 
 	[Fact]
@@ -251,7 +251,7 @@ public class JobTests : Play
 		target.transform.position = Ship_Controller.shipCtr.transform.position + new Vector3(0, 5, 60);
 		Run("wait 6");
 		Assert.True(target.HEALTH <= 100 - 2 - 0.9f);
-		Assert.NotNull(Engine.Objects.FirstOrDefault(g => g.name == "swarm node"));
+		Assert.NotEmpty(Live("swarm node"));
 	}
 
 	[Fact]
@@ -297,7 +297,7 @@ public class JobTests : Play
 	public void J22_Lights_blink_rings_spin_and_effects_go()
 	{
 		Fly("light");
-		GameObject light = Engine.Objects.First(g => g.GetComponent<light_behaviour>() != null);
+		GameObject light = Live("light")[0];
 		bool on = light.GetComponent<MeshRenderer>().enabled;
 		Run("wait 0.5");
 		Assert.NotEqual(on, light.GetComponent<MeshRenderer>().enabled);

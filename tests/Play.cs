@@ -1,5 +1,6 @@
 // Shared setup: every test starts from a fresh game on the start in host/, with the stand-in's clock,
 // saved data and random numbers set afresh.
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -72,6 +73,22 @@ public abstract class Play
 		Run("click continue", "wait 2");
 		return Ship_Controller.shipCtr;
 	}
+
+	/// <summary>Clears the level of scenery and fills the next segments with blank prefabs.</summary>
+	protected void Calm()
+	{
+		Scenic_controller sc = Scenic_controller.scenicCtr;
+		GameObject blank = new GameObject("blank");
+		for (int i = 0; i < 28; i++) sc.prefab_city_inner[i] = blank;
+		for (int i = 0; i < 8; i++) sc.prefab_city_both[i] = blank;
+		foreach (GameObject f in sc.FLOOR)
+			foreach (Transform t in f.transform) if (t.name != "floor plane") Object.Destroy(t.gameObject);
+		foreach (GameObject e in sc.active_enemies) Object.Destroy(e);
+		Run("wait 0.02");
+	}
+
+	/// <summary>The objects of that name in play (prefabs left out).</summary>
+	protected static GameObject[] Live(string name) => Engine.Objects.Where(g => g.activeInHierarchy && g.name == name).ToArray();
 
 	protected static float Health => Ship_Controller.shipCtr.HP_bar.rectTransform.sizeDelta.x / 2;
 
