@@ -90,18 +90,19 @@ public partial class Host
 		GameObject shipObj = Obj("ship", null, typeof(Ship_Controller), typeof(ParticleSystem), typeof(Rigidbody));
 		shipObj.tag = "Player";
 		shipObj.GetComponent<Rigidbody>().useGravity = false;
-		Box(shipObj, new Vector3(0, -1.5f, 0), new Vector3(1.5f, 1, 2));
+		// Around the cockpit, so that a volley starts clear of it.
+		Box(shipObj, new Vector3(0, -0.5f, 0), Vector3.one);
 		Ship_Controller ship = shipObj.GetComponent<Ship_Controller>();
 		ship.ship_max_position = new Vector3(14, 9, 0);
 		ship.camera_par = camPar;
 		ship.CANVAS = CANVAS;
 		ship.HP_full = Color.green; ship.HP_med = new Color(1, 0.8f, 0); ship.HP_low = Color.red;
 		ship.type_blasterBolt = Prefab("bolt");
-		Box(ship.type_blasterBolt, new Vector3(0, 0, 3), new Vector3(0.4f, 0.4f, 6));
+		Box(ship.type_blasterBolt, new Vector3(0, 0, 4), new Vector3(0.4f, 0.4f, 6));
 		ship.type_heavyBolt = Prefab("heavy bolt");
-		Box(ship.type_heavyBolt, new Vector3(0, 0, 3), new Vector3(0.8f, 0.8f, 6));
+		Box(ship.type_heavyBolt, new Vector3(0, 0, 4), new Vector3(0.8f, 0.8f, 6));
 		ship.type_bomb = Prefab("bomb bolt");
-		Box(ship.type_bomb, new Vector3(0, 0, 3), new Vector3(1, 1, 6));
+		Box(ship.type_bomb, new Vector3(0, 0, 4), new Vector3(1, 1, 6));
 
 		Scenic_controller sc = Obj("Scenic_controller", null, typeof(Scenic_controller)).GetComponent<Scenic_controller>();
 		sc.ship = shipObj;

@@ -201,10 +201,9 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
-		public AudioClip lastOneShot;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volume = 1) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volume = 1) { }
 	}
 
 	public class ParticleSystem : Component

@@ -23,6 +23,7 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
 		internal static string nextScene;
+		static long steps;
 
 		public static string scene { get; private set; }
 		/// <summary>Where a script's exception is printed.</summary>
@@ -101,7 +102,7 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.time += Time.fixedDeltaTime;
+			Time.time = (float)(++steps * (double)Time.fixedDeltaTime);
 			for (int i = 0; i < behaviours.Count; i++)
 			{
 				MonoBehaviour b = behaviours[i];
@@ -170,7 +171,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
 			FlushDestroys();
 			nextScene = null;
-			Time.time = 0;
+			Time.time = steps = 0;
 			touching.Clear();
 		}
 

@@ -203,7 +203,7 @@ public class JobTests : Play
 	{
 		Ship_Controller ship = Fly();
 		GameObject ring = Object.Instantiate(Scenic_controller.scenicCtr.type_gold);
-		ring.transform.position = ship.transform.position + new Vector3(0, -1.5f, 1);
+		ring.transform.position = ship.transform.position + new Vector3(0, -0.5f, 1);
 		Run("wait 0.1");
 		Assert.Equal(14, Ship_Controller.SCORE);
 		Assert.Equal(1, ship.stat_gold);

@@ -96,7 +96,7 @@ public abstract class Play
 	protected void Touch(string tag)
 	{
 		GameObject g = new GameObject(tag, typeof(BoxCollider)) { tag = tag };
-		g.transform.position = Ship_Controller.shipCtr.transform.position + new Vector3(0, -1.5f, 0);
+		g.transform.position = Ship_Controller.shipCtr.transform.position + new Vector3(0, -0.5f, 0);
 		Run("wait 0.02");
 	}
 }

@@ -149,6 +149,7 @@ public class PlayRuleTests : Play
 		Run("press L", "wait 0.1");
 		Assert.Equal(3 - 0.57f * (1 - 3 / 36f * 0.85f), ufo.HEALTH, 3);
 		Game_Data.LEVEL = 0;
+		Object.Destroy(ufo.gameObject);
 		ENEMY boss = Object.Instantiate(Scenic_controller.scenicCtr.type_UFO_flyby).GetComponent<ENEMY>();
 		boss.transform.position = Game_Data.blasters[0].transform.position + new Vector3(0, -0.75f, 25);
 		Run("press L", "wait 0.1");
