@@ -52,7 +52,6 @@ namespace UnityEngine
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.x * f, a.y * f);
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", x, y);
 	}
 
 	public struct Quaternion

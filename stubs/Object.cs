@@ -48,7 +48,6 @@ namespace UnityEngine
 			if (c is Transform t) transform = t;
 			Engine.Register(c);
 		}
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value)
