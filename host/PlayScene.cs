@@ -72,7 +72,7 @@ public partial class Host
 		sm.coinGet = new[] { Sound("coin 0"), Sound("coin 1"), Sound("coin 2") };
 		sm.building_explode = new[] { Sound("explode 0"), Sound("explode 1") };
 
-		var (canv, _, _) = Canvas("Canvas");
+		RectTransform canv = Canvas("Canvas");
 		Canvas CANVAS = canv.GetComponent<Canvas>();
 
 		// the level

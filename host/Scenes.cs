@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformInput;
 
 public partial class Host
 {
@@ -90,7 +89,8 @@ public partial class Host
 
 	static AudioClip Sound(string name) => new AudioClip { name = name };
 
-	(RectTransform canv, Transform upper, Transform lower) Canvas(string name)
+	/// <summary>The canvas with the transition bars that open and close it.</summary>
+	RectTransform Canvas(string name)
 	{
 		RectTransform canv = UI(name, null, 1280, 720, typeof(Canvas));
 		GameObject t = Obj("transition", null, typeof(transition_ctr));
@@ -98,7 +98,7 @@ public partial class Host
 		tc.canv = canv;
 		tc.transition_bar_upper = UI("transition bar upper", canv, 1280, 720).gameObject;
 		tc.transition_bar_lower = UI("transition bar lower", canv, 1280, 720).gameObject;
-		return (canv, tc.transition_bar_upper.transform, tc.transition_bar_lower.transform);
+		return canv;
 	}
 
 	void BuildTitle()
@@ -136,7 +136,7 @@ public partial class Host
 		sm.generic_click = Sound("generic_click"); sm.build_sound = Sound("build_sound"); sm.sell_sound = Sound("sell_sound");
 		sm.appear_thruster = Sound("appear_thruster"); sm.appear_shield = Sound("appear_shield"); sm.appear_cannon = Sound("appear_cannon");
 
-		var (canv, _, _) = Canvas("Canvas");
+		RectTransform canv = Canvas("Canvas");
 		GameObject cam = Obj("Main Camera", null, typeof(Camera));
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0.5f, 3.5f, -6f);
