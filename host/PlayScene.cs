@@ -66,8 +66,7 @@ public partial class Host
 		SoundManager sm = Obj("SoundManager", null, typeof(SoundManager)).GetComponent<SoundManager>();
 		sm.source = Add<AudioSource>(sm.gameObject);
 		sm.music_src = Add<AudioSource>(sm.gameObject);
-		foreach (var f in typeof(SoundManager).GetFields())
-			if (f.FieldType == typeof(AudioClip)) f.SetValue(sm, Sound(f.Name));
+		Sounds(sm);
 		sm.music_tracks = new[] { Sound("music") };
 		sm.coinGet = new[] { Sound("coin 0"), Sound("coin 1"), Sound("coin 2") };
 		sm.building_explode = new[] { Sound("explode 0"), Sound("explode 1") };

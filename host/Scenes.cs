@@ -89,6 +89,13 @@ public partial class Host
 
 	static AudioClip Sound(string name) => new AudioClip { name = name };
 
+	/// <summary>Gives each AudioClip field of a sound manager a blank clip of its name.</summary>
+	static void Sounds(MonoBehaviour manager)
+	{
+		foreach (var f in manager.GetType().GetFields())
+			if (f.FieldType == typeof(AudioClip)) f.SetValue(manager, Sound(f.Name));
+	}
+
 	/// <summary>The canvas with the transition bars that open and close it.</summary>
 	RectTransform Canvas(string name)
 	{
@@ -133,8 +140,7 @@ public partial class Host
 		sm.source = Add<AudioSource>(sm.gameObject);
 		sm.looping_thrust = Add<AudioSource>(sm.gameObject);
 		sm.looping_shield = Add<AudioSource>(sm.gameObject);
-		sm.generic_click = Sound("generic_click"); sm.build_sound = Sound("build_sound"); sm.sell_sound = Sound("sell_sound");
-		sm.appear_thruster = Sound("appear_thruster"); sm.appear_shield = Sound("appear_shield"); sm.appear_cannon = Sound("appear_cannon");
+		Sounds(sm);
 
 		RectTransform canv = Canvas("Canvas");
 		GameObject cam = Obj("Main Camera", null, typeof(Camera));
