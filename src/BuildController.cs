@@ -529,6 +529,7 @@ public class BuildController : MonoBehaviour {
 
 
 
+		int parts_before=Game_Data.vis_iterable.Count;
 		SetPart(VV,(part_type)place_special,false,orientation); //attach 
 
 
@@ -536,15 +537,17 @@ public class BuildController : MonoBehaviour {
 		Button_Ctr.buttonCtr.PLACE_layer.SetActive(false);
 		Button_Ctr.buttonCtr.buttonClicked((int)Button_Ctr.game_button.NONE); //handles if overshoot
 
-		text_money.color=Color.red;
-		// The cost is taken after SetPart whether or not a part was actually placed there.
-		Game_Data.MONEY-= get_part_cost((part_type)place_special);
-		text_money.text="$"+Game_Data.MONEY; 
-		money_loss.Stop();
-		money_loss.Play();
+		// The cost is taken only when SetPart actually placed the part.
+		if(Game_Data.vis_iterable.Count>parts_before){
+			text_money.color=Color.red;
+			Game_Data.MONEY-= get_part_cost((part_type)place_special);
+			text_money.text="$"+Game_Data.MONEY; 
+			money_loss.Stop();
+			money_loss.Play();
 
-		text_money_particle.color=Color.black;
-		text_money_particle.text="-$"+get_part_cost((part_type)place_special);
+			text_money_particle.color=Color.black;
+			text_money_particle.text="-$"+get_part_cost((part_type)place_special);
+		}
 		// After each purchase the selection falls back to a plain Block.
 		place_special = (int)part_type.Block;
 

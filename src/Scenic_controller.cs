@@ -284,7 +284,7 @@ public class Scenic_controller : MonoBehaviour {
                 Go.transform.localPosition = new Vector3(
                     Random.Range(-17,17),
                     SPACE ? Random.Range(6,12) : 0,
-                    -75+((150f/(max+1))*ix)
+                    -75+((150f/(max+1))*(ix+1))
                     );
             break;
             case scenic_location.left :

@@ -60,12 +60,12 @@ public class ENEMY : MonoBehaviour {
             switch (ENTITY) {
                 case entity.building :
                     Ship_Controller.shipCtr.stat_building++;
-                    SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.enemy_explode, 0.3f);
+                    SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.building_explode[Random.Range(0,SoundManager.soundManager.building_explode.Length)], 0.2f);
                 break;
                 case entity.enemy :
                 case entity.boss:
                     Ship_Controller.shipCtr.stat_enemy++;
-                    SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.building_explode[Random.Range(0,SoundManager.soundManager.building_explode.Length)], 0.2f);
+                    SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.enemy_explode, 0.3f);
                 break;
             }
         }

@@ -41,6 +41,8 @@ public class JobTests : Play
 		BuyInFront("Block", 0, 0, -2);
 		Assert.Equal(BuildController.part_type.Block, Cell(0, 0, -2));
 		Assert.Equal(1999, Game_Data.MONEY);
+		TapAt(new Vector3(0.5f, 1, -0.5f));
+		Assert.Equal(1999, Game_Data.MONEY);
 		Run("tap 760 360");
 		Assert.Equal(BuildController.part_type.Block, Cell(1, 0, 0));
 		Game_Data.MONEY = 0;
