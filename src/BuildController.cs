@@ -452,7 +452,7 @@ public class BuildController : MonoBehaviour {
 			//hit a part!
 
 			//deleting?
-			if(Button_Ctr.buttonCtr.buttonSelected==2){
+			if(Button_Ctr.buttonCtr.buttonSelected==(int)Button_Ctr.game_button.DELETE){
 				// The hit point is nudged 0.01 along the view direction so it floors into the cell
 				// behind the surface, the part that was hit.
 				Vector3 V=hit.point+transform.forward*.01f;

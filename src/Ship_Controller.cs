@@ -66,11 +66,11 @@ public class Ship_Controller : MonoBehaviour
     float in_H, in_V; bool do_boost; int boost_amount;
 	void Update(){
 		if (!DEAD){
-			in_H = (int)BuildController._EXD_ == 0 ? Input.GetAxis("Horizontal") : CrossPlatformInputManager.GetAxis("Horizontal");
-			in_V = (int)BuildController._EXD_ == 0 ? Input.GetAxis("Vertical") : CrossPlatformInputManager.GetAxis("Vertical");
-			do_boost = (int)BuildController._EXD_ == 0 ? Input.GetKey(KeyCode.O) : CrossPlatformInputManager.GetButton("Boost");
-	        bool shoot_check = (int)BuildController._EXD_ == 0 ? Input.GetKeyDown(KeyCode.L) : CrossPlatformInputManager.GetButtonDown("Fire");
-	        bool shoot_bomb = (int)BuildController._EXD_ == 0 ? Input.GetKeyDown(KeyCode.P) : CrossPlatformInputManager.GetButtonDown("Bomb");
+			in_H = BuildController._EXD_ == BuildController.export_device.TEST_PC ? Input.GetAxis("Horizontal") : CrossPlatformInputManager.GetAxis("Horizontal");
+			in_V = BuildController._EXD_ == BuildController.export_device.TEST_PC ? Input.GetAxis("Vertical") : CrossPlatformInputManager.GetAxis("Vertical");
+			do_boost = BuildController._EXD_ == BuildController.export_device.TEST_PC ? Input.GetKey(KeyCode.O) : CrossPlatformInputManager.GetButton("Boost");
+	        bool shoot_check = BuildController._EXD_ == BuildController.export_device.TEST_PC ? Input.GetKeyDown(KeyCode.L) : CrossPlatformInputManager.GetButtonDown("Fire");
+	        bool shoot_bomb = BuildController._EXD_ == BuildController.export_device.TEST_PC ? Input.GetKeyDown(KeyCode.P) : CrossPlatformInputManager.GetButtonDown("Bomb");
 	        if (shoot_check || shoot_bomb){
 				bool ok_to_shoot = true;
 				// A bomb press during the 5 s cooldown fires nothing, not even plain bolts.
@@ -336,9 +336,8 @@ public class Ship_Controller : MonoBehaviour
 		}
 
 		HEALTH -= amount*scale;
-		// The floor of -1 lets HEALTH drop below 0 so DIE fires; the ceiling is a literal 100, so
-		// it matches maxHealth only while that stays 100.
-		HEALTH = Mathf.Clamp(HEALTH, -1, 100);
+		// The floor of -1 lets HEALTH drop below 0 so DIE fires; heals stop at maxHealth.
+		HEALTH = Mathf.Clamp(HEALTH, -1, maxHealth);
 
 		float ratio = HEALTH/maxHealth;
 		float new_w = ratio * HP_initial_width;
