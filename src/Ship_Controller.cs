@@ -86,7 +86,7 @@ public class Ship_Controller : MonoBehaviour
 				        for (int g=0; g<Game_Data.blasters_bomb.Count; g++){
 				            shoot_projectile(Game_Data.blasters_bomb[g], type_bomb, par);
 				        }
-						bomb bs = par.AddComponent<bomb>();
+						par.AddComponent<bomb>();
 						StartCoroutine(bomb_cooldown());
 						SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.shootBomb, 0.2F);
 					}else{
@@ -96,7 +96,7 @@ public class Ship_Controller : MonoBehaviour
 				        for (int g=0; g<Game_Data.blasters_hvy.Count; g++){
 				            shoot_projectile(Game_Data.blasters_hvy[g], type_heavyBolt, par);
 				        }
-						Bullet bll = par.AddComponent<Bullet>();
+						par.AddComponent<Bullet>();
 
 						SoundManager.soundManager.source.PlayOneShot(SoundManager.soundManager.shoot, 0.2F);
 					}
@@ -104,7 +104,7 @@ public class Ship_Controller : MonoBehaviour
 		        	Rigidbody rb = par.AddComponent<Rigidbody>();
 		        	rb.useGravity = false;
 		        	rb.velocity = transform.forward * 300;
-		        	autoDestroy ad = par.AddComponent<autoDestroy>();
+		        	par.AddComponent<autoDestroy>();
 		            stat_shots++;
 		    	}
 		    }
@@ -243,7 +243,7 @@ public class Ship_Controller : MonoBehaviour
 	public void get_points(int amount){ //POINT SYSTEM
 		// Every award is scaled by 1.4 and truncated: a silver ring's 3 gives 4, a gold ring's 10
 		// gives 14.
-		amount = (int)( ((float)amount) * 1.4F);
+		amount = (int)(amount * 1.4F);
 
         point_gain_alpha = 1.5F;
 		SCORE += amount;

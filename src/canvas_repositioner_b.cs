@@ -121,12 +121,11 @@ public class canvas_repositioner_b : MonoBehaviour {
 		mission_bar.transform.localPosition=new Vector3(canv.rect.width*0,canv.rect.height*0.3f,0);
 		healthbar.transform.localPosition=new Vector3(canv.rect.width*-0.5f,canv.rect.height*0.5f,0);
 		
-		Transform T=tutorial_ok.transform;
 		Vector3 POS=new Vector3(canv.rect.width*0,canv.rect.height*-0.5f,0);
 		
 		NEXT_MISSION.transform.localPosition=POS;
 		restart_button.transform.localPosition=POS;
-		T.localPosition=POS;
+		tutorial_ok.transform.localPosition=POS;
 		review_parent.transform.localPosition=new Vector3(canv.rect.width*0.2f,canv.rect.height*0,0);
 
 		shootButton.transform.localPosition=new Vector3(canv.rect.width*0.5f,canv.rect.height*-0.5f,0);
@@ -355,7 +354,7 @@ public class canvas_repositioner_b : MonoBehaviour {
 		Game_Data.thrusters_quads=new System.Collections.Generic.List<GameObject>();
 		Game_Data.thrusters_particles=new System.Collections.Generic.List<ParticleSystem>();
 		
-		int n;n=Game_Data.num_heavyblast=Game_Data.num_cannons=Game_Data.num_thrusters=0;
+		Game_Data.num_heavyblast=Game_Data.num_cannons=Game_Data.num_thrusters=0;
 		Game_Data.num_HP_gen=Game_Data.num_shield=0;
 		
 		Game_Data.the_shield=null;
@@ -420,8 +419,8 @@ public class canvas_repositioner_b : MonoBehaviour {
 			// Goes from 1 down to about 0.07 over 14 steps, so the shake and the red tint fade
 			// out.
 			float decay=(iterations-i)/iterations;
-			Color c=text_lives_o.effectColor=text_lives.color=Color.Lerp(Color.white,Color.red,decay);
-			text_lives.transform.localPosition=pos+(Vector2)Random.insideUnitCircle.normalized*decay*9;
+			text_lives_o.effectColor=text_lives.color=Color.Lerp(Color.white,Color.red,decay);
+			text_lives.transform.localPosition=pos+Random.insideUnitCircle.normalized*decay*9;
 			yield return new WaitForSeconds(0.02f);
 		}
 		text_lives_o.effectColor=text_lives.color=Color.white;
