@@ -501,7 +501,7 @@ public class BuildController : MonoBehaviour {
 	
 	}
 
-	public void buyPart(Vector3 VV, Vector3 orientation){
+	public void buyPart(Vector3 v, Vector3 orientation){
 		switch((part_type)place_special){
 			case part_type.thruster:
 				SoundManagerB.soundManager.source.PlayOneShot(SoundManagerB.soundManager.appear_thruster,1);
@@ -530,7 +530,7 @@ public class BuildController : MonoBehaviour {
 
 
 		int parts_before=Game_Data.vis_iterable.Count;
-		SetPart(VV,(part_type)place_special,false,orientation); //attach 
+		SetPart(v,(part_type)place_special,false,orientation); //attach 
 
 
 		Button_Ctr.buttonCtr.UI_layer.SetActive(true);
@@ -580,8 +580,8 @@ public class BuildController : MonoBehaviour {
 					if(Game_Data.ship_parts[x,y,z]==part_type.none){
 						// Out-of-grid neighbours count as empty, so only cells with at least one
 						// filled neighbour inside the grid qualify.
-						bool test= isEmpty(x+1,y,z) && isEmpty(x-1,y,z) && isEmpty(x,y+1,z) &&isEmpty(x,y-1,z) && isEmpty(x,y,z+1) && isEmpty(x,y,z-1);
-						if(!test){
+						bool allNeighboursEmpty= isEmpty(x+1,y,z) && isEmpty(x-1,y,z) && isEmpty(x,y+1,z) &&isEmpty(x,y-1,z) && isEmpty(x,y,z+1) && isEmpty(x,y,z-1);
+						if(!allNeighboursEmpty){
 
 							nonEmpty++;
 
@@ -614,7 +614,7 @@ public class BuildController : MonoBehaviour {
 			int contY=(int)(block.y+maxW);
 			int contZ=(int)(block.z+maxW);
 
-			Vector3 colorSwatchGiven=Vector3.zero;
+			Vector3 orientationFromBlock=Vector3.zero;
 			Vector3 orientation=Vector3.up;
 			// Later checks override earlier ones, so the last filled neighbour in the order +x,
 			// -x, +y, -y, +z, -z decides orientation; a neighbouring Block takes priority over
@@ -622,44 +622,44 @@ public class BuildController : MonoBehaviour {
 			if(isValid(contX+1,contY,contZ) && Game_Data.ship_parts[contX+1,contY,contZ] != part_type.none ){
 				orientation=Vector3.left;
 				if(Game_Data.ship_parts[contX+1,contY,contZ] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 			if(isValid(contX-1,contY,contZ) && Game_Data.ship_parts[contX-1,contY,contZ] != part_type.none ) {
 				orientation=Vector3.right;
 				if(Game_Data.ship_parts[contX-1,contY,contZ] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 			if(isValid(contX,contY+1,contZ) && Game_Data.ship_parts[contX,contY+1,contZ] != part_type.none ) {
 				orientation=Vector3.down;
 				if(Game_Data.ship_parts[contX,contY+1,contZ] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 			if(isValid(contX,contY-1,contZ) && Game_Data.ship_parts[contX,contY-1,contZ] != part_type.none ) {
 				orientation=Vector3.up;
 				if(Game_Data.ship_parts[contX,contY-1,contZ] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 			if(isValid(contX,contY,contZ+1) && Game_Data.ship_parts[contX,contY,contZ+1] != part_type.none ) {
 				orientation=Vector3.forward;
 				if(Game_Data.ship_parts[contX,contY,contZ+1] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 			if(isValid(contX,contY,contZ-1) && Game_Data.ship_parts[contX,contY,contZ-1] != part_type.none ) {
 				orientation=Vector3.back;
 				if(Game_Data.ship_parts[contX,contY,contZ-1] == part_type.Block){
-					colorSwatchGiven=orientation;
+					orientationFromBlock=orientation;
 				}
 			}
 
-			if(colorSwatchGiven==Vector3.zero)
+			if(orientationFromBlock==Vector3.zero)
 				buyPart(block,orientation);
 			else
-				buyPart(block,colorSwatchGiven);
+				buyPart(block,orientationFromBlock);
 		}
 	}
 	//distance between a ray and a point
