@@ -1,4 +1,4 @@
-// One short test a job of ../shared/JOBS.md, driven through the start as a player drives it.
+// One short test a job of the game, driven through the start as a player drives it.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
